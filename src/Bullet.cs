@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class Bullet : MonoBehaviour
+{
+    public Rigidbody rb;
+    public float shotForce = 1000;
+
+    readonly int moneyID = 10;
+
+    public void Shot()
+    {
+        // Pooled bullets are reused, so leftover velocity is cleared before the new shot.
+        rb.velocity = Vector3.zero;
+        rb.AddForce(transform.forward * shotForce);
+
+        Invoke("Despawn", 1);
+    }
+
+    void Despawn(GameObject Cosmo_Crystal)
+    {
+        PoolObjects.Instance.Despawn(Cosmo_Crystal);
+        PoolObjects.Instance.Despawn(this.gameObject);
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if(other.tag == "Cosmo_Crystal")
+        {
+            // Drops a pooled object with ID moneyID where the crystal was. The crystal's parent is
+            // the object that gets despawned.
+            PoolObjects.Instance.SpawnByID(other.transform.position, other.transform.rotation, moneyID);
+            Despawn(other.transform.parent.gameObject);
+        }
+        else if(other.tag != "MainCamera")
+        {
+            // A hit on anything except the main camera returns the bullet to the pool.
+            PoolObjects.Instance.Despawn(this.gameObject);
+        }
+    }
+}

@@ -31,11 +31,11 @@ public class AdvertisingScript : MonoBehaviour
     {
         switch (result)
         {
-            // Only Level_1 grants a reward, which is fuel, and then the offer is hidden. On any
+            // Only Classic grants a reward, which is fuel, and then the offer is hidden. On any
             // other level a finished ad pays nothing.
             case ShowResult.Finished:
                 Debug.Log("The ad was successfully shown.");
-                if (spawner.currentLevel == PlayerController.Levels.Level_1)
+                if (spawner.currentLevel == Level.Classic)
                 {
                     //Додати реварди рекламою
                     controller.AddFuel_ADS();

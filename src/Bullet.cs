@@ -16,6 +16,17 @@ public class Bullet : MonoBehaviour
         Invoke("Despawn", 1);
     }
 
+    /// <summary>
+    /// Returns the bullet when its second is over, unless a hit has already returned it.
+    /// </summary>
+    void Despawn()
+    {
+        if (gameObject.activeSelf)
+        {
+            PoolObjects.Instance.Despawn(this.gameObject);
+        }
+    }
+
     void Despawn(GameObject Cosmo_Crystal)
     {
         PoolObjects.Instance.Despawn(Cosmo_Crystal);

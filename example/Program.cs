@@ -66,11 +66,13 @@ public static class Program
             case "tilt" when float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out float x):
                 Input.acceleration = new Vector3(x, 0, 0);
                 break;
-            case "touch" when words.Length > 2 && Find(name) is GameObject a && Find(words[2]) is GameObject b:
-                Engine.Touch(a, b);
+            case "touch" when words.Length > 2 && Find(name)?.GetComponent<Collider>() is Collider a && Find(words[2])?.GetComponent<Collider>() is Collider b:
+                Engine.Touch(a.gameObject, b.gameObject);
                 break;
             case "wait" when float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
                 frames = (int)Math.Round(seconds / Time.deltaTime);
+                break;
+            case "":
                 break;
             case "show":
                 foreach (GameObject root in Engine.Roots)
@@ -108,12 +110,12 @@ public static class Program
             return;
         }
         string line = indent + obj.name;
-        if (obj.GetComponent<Text>() is Text text) line += " \"" + text.text + "\"";
+        if (obj.GetComponent<Text>() is Text text) line += " \"" + text.text + "\"" + (text.color.a < 1 ? " " + text.color : "");
         if (obj.GetComponent<Slider>() is Slider slider) line += " value " + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
         if (obj.GetComponent<Image>() is Image image) line += " " + image.color;
         if (obj.GetComponent<ColorizeGame>() is ColorizeGame tunnel) line += " material " + tunnel.material.color;
         if (obj.GetComponent<Animator>() is Animator animator) line += " state " + animator.state + " speed " + animator.speed.ToString("0.##", CultureInfo.InvariantCulture);
-        if (obj.tag != "Untagged") line += " [" + obj.tag + " at " + Math.Round(obj.transform.eulerAngles.z) + "°]";
+        if (obj.tag != "Untagged" || obj.transform.localRotation.z != 0) line += " [" + obj.tag + " at " + Math.Round(obj.transform.eulerAngles.z) + "°]";
         Console.WriteLine(line);
         foreach (Transform child in obj.transform)
         {

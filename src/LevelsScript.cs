@@ -54,6 +54,7 @@ public class LevelsScript : MonoBehaviour
     {
         // Deducts the price, marks the level owned, saves, then refreshes the buttons. The key
         // written here is the one LoadLevel and LevelManager check.
+        LoadData();
         if(psd.moneyCount >= price)
         {
             psd.moneyCount -= price;
@@ -115,8 +116,7 @@ public class LevelsScript : MonoBehaviour
     }
 
     /// <summary>
-    /// MenuManager keeps its own copy of the same file, so whichever script saves last writes all
-    /// of its fields.
+    /// MenuManager saves the same file, so each change loads it anew first.
     /// </summary>
     private void SaveData()
     {
@@ -156,6 +156,7 @@ public class LevelsScript : MonoBehaviour
             case ShowResult.Finished:
                 Debug.Log("The ad was successfully shown.");
                 
+                LoadData();
                 // Pays 25 coins per finished ad and saves at once. Ads are then blocked for
                 // timeForAds: an ad finished at 100 s allows the next one after 400 s.
                 psd.moneyCount += 25;

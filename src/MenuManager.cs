@@ -137,7 +137,7 @@ public class MenuManager : MonoBehaviour
 
     /// <summary>
     /// Uses the same format and path as LevelsScript, JSON encrypted and then written.
-    /// LevelsScript's copy overwrites these fields whenever it saves.
+    /// LevelsScript saves the same file, so each change loads it anew first.
     /// </summary>
     private void SaveData()
     {
@@ -185,6 +185,7 @@ public class MenuManager : MonoBehaviour
     /// </summary>
     public void ChangeInput()
     {
+        LoadData();
         if (playerSaveData.control == GameControl.Accelerator)
         {
             tiltButton.SetActive(false);
@@ -205,6 +206,7 @@ public class MenuManager : MonoBehaviour
     /// </summary>
     public void ChangeSensitivity()
     {
+        LoadData();
         playerSaveData.sensitivity = sensitivity.value;
 
         SaveData();

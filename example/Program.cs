@@ -99,7 +99,7 @@ public static class Program
         return active.FirstOrDefault(o => o.name == nameOrTag) ?? active.FirstOrDefault(o => o.tag == nameOrTag);
     }
 
-    static IEnumerable<GameObject> Active(GameObject obj) => obj.activeSelf
+    public static IEnumerable<GameObject> Active(GameObject obj) => obj.activeSelf
         ? new[] { obj }.Concat(obj.transform.Cast<Transform>().SelectMany(c => Active(c.gameObject)))
         : Enumerable.Empty<GameObject>();
 

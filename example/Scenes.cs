@@ -244,7 +244,7 @@ public static class Scenes
         ui.showAdsOrNo.SetActive(false);
 
         ColorizeGame tunnel = Add<ColorizeGame>(null, "Tunnel");
-        tunnel.material = new Material { name = "Tunnel", color = new Color(0.2f, 0.4f, 1) };
+        tunnel.material = new Material { name = "Tunnel", color = new Color(0.1f, 0.1f, 0.3f) };
         tunnel.colors = new[] { new Color(0.2f, 0.4f, 1), new Color(1, 0.3f, 0.6f), new Color(0.3f, 1, 0.5f) };
 
         if (racing)

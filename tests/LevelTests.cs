@@ -161,7 +161,7 @@ public class LevelTests : GameTest
 
         Play("wait 8", "touch Player Cosmo-War");
         Assert.Contains("Sound: Shooting", Play("tap Shot"));
-        Assert.Single(Engine.Roots.SelectMany(Program.Active).Where(o => o.name == "Bullet"));
+        Assert.Single(Engine.Roots.SelectMany(Program.Active), o => o.name == "Bullet");
         GameObject crystal = Find("Cosmo_Crystal");
         Vector3 where = crystal.transform.position;
         int money = All("Money").Count;

@@ -121,7 +121,7 @@ namespace UnityEngine
         /// Calls the script's method of that name, private ones too, if it has one; an exception is
         /// logged and the game goes on.
         /// </summary>
-        public static void Send(MonoBehaviour target, string method, params object[] args)
+        internal static void Send(MonoBehaviour target, string method, params object[] args)
         {
             var key = (target.GetType(), method, args.Length);
             if (!methods.TryGetValue(key, out MethodInfo info))

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         internal bool destroyed;
 
-        public virtual string name { get; set; }
+        public string name { get; set; }
 
         // As in Unity, a destroyed object compares equal to null and tests false.
         static bool IsNull(Object obj) => obj is null || obj.destroyed;
@@ -131,8 +131,6 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
 
         public string tag => gameObject.tag;
-
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public bool CompareTag(string tag) => gameObject.tag == tag;
 

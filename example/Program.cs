@@ -95,13 +95,9 @@ public static class Program
     /// </summary>
     public static GameObject Find(string nameOrTag)
     {
-        List<GameObject> active = Engine.Roots.SelectMany(Active).ToList();
+        List<GameObject> active = Engine.Active().ToList();
         return active.FirstOrDefault(o => o.name == nameOrTag) ?? active.FirstOrDefault(o => o.tag == nameOrTag);
     }
-
-    public static IEnumerable<GameObject> Active(GameObject obj) => obj.activeSelf
-        ? new[] { obj }.Concat(obj.transform.Cast<Transform>().SelectMany(c => Active(c.gameObject)))
-        : Enumerable.Empty<GameObject>();
 
     static void Show(GameObject obj, string indent)
     {

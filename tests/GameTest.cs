@@ -67,7 +67,7 @@ public abstract class GameTest : IDisposable
 
     protected static int Number(string name) => int.Parse(Text(name));
 
-    protected static List<GameObject> All(string tag) => Engine.Roots.SelectMany(Program.Active).Where(o => o.tag == tag).ToList();
+    protected static List<GameObject> All(string tag) => Engine.Active().Where(o => o.tag == tag).ToList();
 
     protected static bool Near(Color a, Color b, float within) =>
         Math.Abs(a.r - b.r) < within && Math.Abs(a.g - b.g) < within && Math.Abs(a.b - b.b) < within && Math.Abs(a.a - b.a) < within;

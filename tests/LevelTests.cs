@@ -161,7 +161,7 @@ public class LevelTests : GameTest
 
         Play("wait 8", "touch Player Cosmo-War");
         Assert.Contains("Sound: Shooting", Play("tap Shot"));
-        Assert.Single(Engine.Roots.SelectMany(Program.Active), o => o.name == "Bullet");
+        Assert.Single(Engine.Active(), o => o.name == "Bullet");
         GameObject crystal = Find("Cosmo_Crystal");
         Vector3 where = crystal.transform.position;
         int money = All("Money").Count;
@@ -171,7 +171,7 @@ public class LevelTests : GameTest
         Assert.Contains(All("Money"), m => Vector3.Distance(m.transform.position, where) < 0.01f);
 
         Play("wait 1", "tap Shot", "tap Shot");
-        Assert.Equal(2, Engine.Roots.SelectMany(Program.Active).Count(o => o.name == "Bullet"));
+        Assert.Equal(2, Engine.Active().Count(o => o.name == "Bullet"));
         Play("wait 1.1");
         Assert.Null(Find("Bullet"));
         var pool = (List<PoolMember>)typeof(PoolObjects).GetField("inactiveMembers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PoolObjects.Instance);

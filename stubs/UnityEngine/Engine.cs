@@ -68,7 +68,7 @@ namespace UnityEngine
             frame++;
             Time.time = frame * Time.deltaTime;
 
-            MonoBehaviour[] behaviours = Active().OfType<MonoBehaviour>().ToArray();
+            MonoBehaviour[] behaviours = Components(Active()).OfType<MonoBehaviour>().ToArray();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started && b.gameObject.activeInHierarchy))
             {
                 behaviour.started = true;
@@ -94,7 +94,7 @@ namespace UnityEngine
                 }
             }
 
-            foreach (Rigidbody body in Active().OfType<Rigidbody>())
+            foreach (Rigidbody body in Components(Active()).OfType<Rigidbody>())
             {
                 body.transform.position = body.transform.position + body.velocity * Time.deltaTime;
             }
@@ -107,11 +107,11 @@ namespace UnityEngine
         public static void Touch(GameObject a, GameObject b)
         {
             Collider colliderA = a.GetComponent<Collider>(), colliderB = b.GetComponent<Collider>();
-            foreach (MonoBehaviour behaviour in Active(a).OfType<MonoBehaviour>())
+            foreach (MonoBehaviour behaviour in Components(Active(a)).OfType<MonoBehaviour>())
             {
                 Send(behaviour, "OnTriggerEnter", colliderB);
             }
-            foreach (MonoBehaviour behaviour in Active(b).OfType<MonoBehaviour>())
+            foreach (MonoBehaviour behaviour in Components(Active(b)).OfType<MonoBehaviour>())
             {
                 Send(behaviour, "OnTriggerEnter", colliderA);
             }
@@ -136,7 +136,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
+                Log(e.InnerException);
             }
         }
 
@@ -149,7 +149,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+                Log(e);
             }
             if (!more)
             {
@@ -160,6 +160,8 @@ namespace UnityEngine
                 coroutine.wake = Time.time + (coroutine.routine.Current is WaitForSeconds wait ? wait.seconds : 0);
             }
         }
+
+        static void Log(Exception e) => Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 
         internal static void After(Object owner, float seconds, Action action) => timers.Add((Time.time + seconds, owner, action));
 
@@ -217,10 +219,15 @@ namespace UnityEngine
 
         static IEnumerable<GameObject> All(GameObject obj) => new[] { obj }.Concat(obj.transform.children.ToArray().SelectMany(c => All(c.gameObject)));
 
-        static IEnumerable<Component> Active(GameObject obj) => obj.activeSelf
-            ? obj.components.ToArray().Concat(obj.transform.children.ToArray().SelectMany(c => Active(c.gameObject)))
-            : Enumerable.Empty<Component>();
+        /// <summary>
+        /// The active objects of the scene, each parent before its children.
+        /// </summary>
+        public static IEnumerable<GameObject> Active() => roots.ToArray().SelectMany(Active);
 
-        static IEnumerable<Component> Active() => roots.ToArray().SelectMany(Active);
+        static IEnumerable<GameObject> Active(GameObject obj) => obj.activeSelf
+            ? new[] { obj }.Concat(obj.transform.children.ToArray().SelectMany(c => Active(c.gameObject)))
+            : Enumerable.Empty<GameObject>();
+
+        static IEnumerable<Component> Components(IEnumerable<GameObject> objects) => objects.SelectMany(o => o.components.ToArray());
     }
 }

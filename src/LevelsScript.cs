@@ -83,12 +83,12 @@ public class LevelsScript : MonoBehaviour
     {
         psd = new PlayerSaveData();
 
-        string path = string.Empty;
-        // Android uses persistent data, and iOS reads and writes under StreamingAssets. On other
-        // platforms path stays empty, so loading keeps a fresh PlayerSaveData.
+        string path = Application.persistentDataPath + "/" + psdName;
+        // Every platform reads and writes under persistent data; the app folder on iOS is
+        // read-only.
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            path = Application.dataPath + "/StreamingAssets/" + psdName;
+            path = Application.persistentDataPath + "/" + psdName;
         }
         if (Application.platform == RuntimePlatform.Android)
         {
@@ -127,10 +127,10 @@ public class LevelsScript : MonoBehaviour
         string str = Crypto.EncryptStringAES(json);
 
         //3) Сохраняем
-        string path = string.Empty;
+        string path = Application.persistentDataPath + "/" + psdName;
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            path = Application.dataPath + "/StreamingAssets/" + psdName;
+            path = Application.persistentDataPath + "/" + psdName;
         }
         if (Application.platform == RuntimePlatform.Android)
         {

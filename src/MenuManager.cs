@@ -108,10 +108,10 @@ public class MenuManager : MonoBehaviour
     {
         playerSaveData = new PlayerSaveData();
 
-        string path = string.Empty;
+        string path = Application.persistentDataPath + "/" + playerSaveDataName;
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            path = Application.dataPath + "/StreamingAssets/" + playerSaveDataName;
+            path = Application.persistentDataPath + "/" + playerSaveDataName;
         }
         if (Application.platform == RuntimePlatform.Android)
         {
@@ -148,10 +148,10 @@ public class MenuManager : MonoBehaviour
         string str = Crypto.EncryptStringAES(json);
 
         //3) Сохраняем
-        string path = string.Empty;
+        string path = Application.persistentDataPath + "/" + playerSaveDataName;
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            path = Application.dataPath + "/StreamingAssets/" + playerSaveDataName;
+            path = Application.persistentDataPath + "/" + playerSaveDataName;
         }
         if (Application.platform == RuntimePlatform.Android)
         {

@@ -558,9 +558,8 @@ public class PlayerController : MonoBehaviour
     {
         string data_JSON = JsonUtility.ToJson(data);
         string encrypted = Crypto.EncryptStringAES(data_JSON);
-        string path = string.Empty;
+        string path = Application.persistentDataPath + "/" + playerSaveDataName;
 
-        // The path is set only on Android and Windows player; on other platforms it stays empty.
         if(Application.platform == RuntimePlatform.Android)
         {
             path = Application.persistentDataPath + "/" + playerSaveDataName;
@@ -606,7 +605,7 @@ public class PlayerController : MonoBehaviour
     private PlayerSaveData LoadData()
     {
         PlayerSaveData playerSaveData = new PlayerSaveData();
-        string path = string.Empty;
+        string path = Application.persistentDataPath + "/" + playerSaveDataName;
 
         if (Application.platform == RuntimePlatform.Android)
         {

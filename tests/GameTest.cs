@@ -25,6 +25,7 @@ public abstract class GameTest : IDisposable
     {
         CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
         NewSaveFolder();
+        Application.platform = RuntimePlatform.Android;
         Advertisement.isInitialized = false;
         Input.acceleration = Vector3.zero;
         typeof(LevelsScript).GetField("time", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);

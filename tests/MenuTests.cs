@@ -150,4 +150,21 @@ public class MenuTests : GameTest
         Assert.NotNull(Find("Touches"));
         Assert.Equal(70, Get<Slider>("Sensitivity").value);
     }
+
+    [Theory]
+    [InlineData(RuntimePlatform.IPhonePlayer)]
+    [InlineData(RuntimePlatform.WindowsPlayer)]
+    public void TheMenuAndTheLevelsShareTheirSaveOnEveryPlatform(RuntimePlatform platform)
+    {
+        Application.platform = platform;
+        Program.Start();
+        Play("tap Ads", "tap AdsOk", "tap Settings", "tap Control", "tap CloseSettings", "tap Classic", "tap Play", "wait 1", "touch Player Obstacle");
+        Assert.Equal("25", Text("Coins"));
+        Assert.True(PlayerPrefs.GetInt("MaxScoreClassic") > 0);
+
+        Program.Start();
+        Play("tap Settings");
+        Assert.Equal("25", Text("Coins"));
+        Assert.NotNull(Find("Touches"));
+    }
 }

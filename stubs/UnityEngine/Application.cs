@@ -25,9 +25,9 @@ namespace UnityEngine
     public static class Application
     {
         /// <summary>
-        /// The game's store build.
+        /// The game's store build, unless a test sets another.
         /// </summary>
-        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
         public static string persistentDataPath
         {
@@ -39,8 +39,6 @@ namespace UnityEngine
                 return path;
             }
         }
-
-        public static string dataPath => AppContext.BaseDirectory;
 
         public static SystemLanguage systemLanguage =>
             CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? SystemLanguage.Russian : SystemLanguage.English;

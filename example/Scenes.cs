@@ -276,7 +276,8 @@ public static class Scenes
         for (int i = 1; i <= 3; i++)
         {
             GameObject bot = Obj("Bot" + i, null);
-            bot.transform.localPosition = new Vector3(0, -2, -2 * i);
+            // A racer covers its speed, 0.5, in a second, so the bots start close behind.
+            bot.transform.localPosition = new Vector3(0, -2, -0.1f * i);
             bot.AddComponent<Collider>();
             Racer racer = bot.AddComponent<Racer>();
             racer.isBot = true;

@@ -55,7 +55,7 @@ public class Racer : MonoBehaviour
 
     private void Update()
     {
-        distance += Time.deltaTime + currentSpeed;
+        distance += Time.deltaTime * currentSpeed;
     }
 
     public float GetDistance()

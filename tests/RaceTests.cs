@@ -34,8 +34,10 @@ public class RaceTests : GameTest
         Load("Racing");
         Play("tap Play", "wait 1");
         Assert.Equal("Bot3  4-й", Text("Place4"));
+        float distance = Get<Racer>("Mover").GetDistance();
         Play("touch Bot3 Acceleration", "wait 2");
-        Assert.Equal("Bot3  1-й", Text("Place1"));
+        Assert.Equal("Bot3  2-й", Text("Place2"));
+        Assert.Equal(distance + 121 / 60f * 0.5f, Get<Racer>("Mover").GetDistance(), 0.01f);
 
         Assert.Contains("Sound: Acceleration", Play("touch Player Acceleration"));
         Assert.Equal(0.7f, Get<Animator>("SpawnerPath").speed, 3);

@@ -173,7 +173,7 @@ public class SpawnObjects : MonoBehaviour
                 yield return new WaitForSeconds(variantesList.variantes[currentVariant].spawnTime * variantesList.variantes[currentVariant].variantes[x].spawnTimeBetween);
                 // Subtracts the raw fraction, not seconds, so the end-of-pass wait is spawnTime
                 // minus the sum of fractions.
-                time -= variantesList.variantes[currentVariant].variantes[x].spawnTimeBetween;
+                time -= variantesList.variantes[variant].variantes[x].spawnTimeBetween;
 
                 x++;
             }

@@ -50,7 +50,7 @@ public class LevelTests : GameTest
         foreach (int _ in order)
         {
             seen.Add(spawner.currentVariant);
-            Play("wait 6");
+            Assert.DoesNotContain("Exception", Play("wait 6"));
         }
         Assert.Equal(order, seen);
     }

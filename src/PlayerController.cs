@@ -116,6 +116,7 @@ public class PlayerController : MonoBehaviour
 
     private Racer player;
 
+    private Coroutine shootingCoroutine;
 
     #endregion
 
@@ -210,20 +211,18 @@ public class PlayerController : MonoBehaviour
 
             if (accelerateX != 0)
             {
-                // Uses fixedDeltaTime inside Update, so turn rate per frame is constant rather
-                // than scaled by real frame time.
-                transform.RotateAround(moverTransform.position, moverTransform.forward, torqueForce * accelerateX * sensitivity * Time.fixedDeltaTime);
+                transform.RotateAround(moverTransform.position, moverTransform.forward, torqueForce * accelerateX * sensitivity * Time.deltaTime);
             }
         }
         else if(data.control == GameControl.Touches)
         {
             if (leftClick)
             {
-                transform.RotateAround(moverTransform.position, moverTransform.forward, torqueForce * sensitivity * Time.fixedDeltaTime);
+                transform.RotateAround(moverTransform.position, moverTransform.forward, torqueForce * sensitivity * Time.deltaTime);
             }
             else if (rightClick)
             {
-                transform.RotateAround(moverTransform.position, moverTransform.forward, -torqueForce * sensitivity * Time.fixedDeltaTime);
+                transform.RotateAround(moverTransform.position, moverTransform.forward, -torqueForce * sensitivity * Time.deltaTime);
             }
         }
     }
@@ -339,7 +338,11 @@ public class PlayerController : MonoBehaviour
         bulletCount = MAX_BULLET;
         shotButton.SetActive(true);
 
-        StartCoroutine(DeactivateShooting());
+        if (shootingCoroutine != null)
+        {
+            StopCoroutine(shootingCoroutine);
+        }
+        shootingCoroutine = StartCoroutine(DeactivateShooting());
     }
 
     private void PlaySound(AudioClip clip)

@@ -19,9 +19,12 @@ public class PlayerMover : MonoBehaviour
     
     void Update()
     {
+        if(followPathObject == null)
+            return;
+
         // Interpolation factor speed * smoothDeltaTime; at speed 5 and 60 fps about 0.083 of the
         // gap is closed each frame.
-        transform.position = Vector3.Slerp(transform.position, followPathObject.position, speed * Time.smoothDeltaTime);
+        transform.position = Vector3.Lerp(transform.position, followPathObject.position, speed * Time.smoothDeltaTime);
         transform.rotation = Quaternion.Slerp(transform.rotation, followPathObject.rotation, speed * Time.smoothDeltaTime);
     }
 }

@@ -207,6 +207,8 @@ namespace UnityEngine
             }
         }
 
+        public void StopCoroutine(Coroutine routine) => routine.stopped = true;
+
         public void Invoke(string methodName, float time) => Engine.After(this, time, () => Engine.Send(this, methodName));
     }
 

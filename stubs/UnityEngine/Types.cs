@@ -32,21 +32,7 @@ namespace UnityEngine
 
         internal static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
-        /// <summary>
-        /// Turns a toward b as directions while their lengths are interpolated.
-        /// </summary>
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp(t, 0, 1);
-            float lengthA = a.magnitude, lengthB = b.magnitude;
-            float angle = lengthA * lengthB == 0 ? 0 : MathF.Acos(Mathf.Clamp((a.x * b.x + a.y * b.y + a.z * b.z) / (lengthA * lengthB), -1, 1));
-            if (angle < 1e-4f || angle > MathF.PI - 1e-4f)
-            {
-                return a + (b - a) * t;
-            }
-            Vector3 direction = (a * (MathF.Sin((1 - t) * angle) / lengthA) + b * (MathF.Sin(t * angle) / lengthB)) * (1 / MathF.Sin(angle));
-            return direction * (lengthA + (lengthB - lengthA) * t);
-        }
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp(t, 0, 1);
     }
 
     public struct Quaternion

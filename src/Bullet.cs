@@ -27,9 +27,9 @@ public class Bullet : MonoBehaviour
         }
     }
 
-    void Despawn(GameObject Cosmo_Crystal)
+    void Despawn(GameObject crystal)
     {
-        PoolObjects.Instance.Despawn(Cosmo_Crystal);
+        PoolObjects.Instance.Despawn(crystal);
         PoolObjects.Instance.Despawn(this.gameObject);
     }
 

@@ -24,7 +24,7 @@ public class RaceManager : MonoBehaviour
 
     private float addSpeed, startSpeed;
     private int timer;
-    private float tim;
+    private float speedTimer;
 
     private void Awake()
     {
@@ -39,13 +39,13 @@ public class RaceManager : MonoBehaviour
     private void Update()
     {
         // Counts the boost down. Once it drops below zero, the spawner goes back to startSpeed.
-        if(tim > 0)
+        if(speedTimer > 0)
         {
-            tim -= Time.deltaTime;
+            speedTimer -= Time.deltaTime;
         }
-        else if(tim < 0)
+        else if(speedTimer < 0)
         {
-            tim = 0;
+            speedTimer = 0;
             spawnerAnimator.speed = startSpeed;
         }
     }
@@ -184,7 +184,7 @@ public class RaceManager : MonoBehaviour
     public void AddSpeed()
     {
         // A new boost restarts the full window rather than adding to the time left.
-        tim = timeForSpeed;
+        speedTimer = timeForSpeed;
         spawnerAnimator.speed = addSpeed;
     }
 

@@ -284,7 +284,7 @@ public class PlayerController : MonoBehaviour
 
     #endregion
 
-    #region Япользование полных функций
+    #region Использование внутренних функций
 
     private void AddStar()
     {
@@ -390,9 +390,8 @@ public class PlayerController : MonoBehaviour
             starCountText.text = starCount.ToString();
             starAnim.CrossFade("StarWinShow", 0);
             starAnim.gameObject.SetActive(false);
-            // Matches MAX_FUEL_VALUE; the slider is not refreshed here and catches up on the next
-            // Update.
-            fuel = 1000;
+            // The slider is not refreshed here and catches up on the next Update.
+            fuel = MAX_FUEL_VALUE;
         }
 
         scoreTextFw.text = score.ToString();

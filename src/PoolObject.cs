@@ -71,17 +71,14 @@ public class PoolObjects : MonoBehaviour
 
     private GameObject GetPoolObjectByID(int id)
     {
-        PoolMember member = null;
-
         foreach (PoolMember pm in inactiveMembers)
         {
             if (pm.id == id)
             {
-                member = pm;
                 // Returning right after Remove keeps the foreach from continuing over the modified
                 // list.
                 inactiveMembers.Remove(pm);
-                return member.gameObject;
+                return pm.gameObject;
             }
         }
 
@@ -95,8 +92,7 @@ public class PoolObjects : MonoBehaviour
     {
         if (inactiveMembers.Count > 0)
         {
-            GameObject obj = null;
-            obj = GetPoolObjectByID(id);
+            GameObject obj = GetPoolObjectByID(id);
 
             if (obj == null)
             {
